@@ -1,0 +1,3 @@
+using Ionic.Zlib;
+using UnityEngine;
+using HTTP;
