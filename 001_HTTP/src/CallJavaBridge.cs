@@ -208,7 +208,7 @@ public class CallJavaBridge : MonoBehaviour {
 		float myWaitTime = 0;
 		// The second clause only holds when the first does, so this waits up to 7 seconds of frame
 		// time for the request to finish.
-		while ( !premiumApp && !dontShowPrePostAd && ((!myURL.isDone && myWaitTime < 7) || (myURL.state != HTTP.Request.RequestState.Finished && myWaitTime > 2 && !myURL.isDone && myWaitTime < 7)) ) {
+		while ( !premiumApp && !dontShowPrePostAd && ((!myURL.isDone && myWaitTime < 7) || (myURL.state != HTTP.RequestState.Done && myWaitTime > 2 && !myURL.isDone && myWaitTime < 7)) ) {
 			yield return new WaitForEndOfFrame();
 			myWaitTime += Time.deltaTime;
 		}
@@ -353,7 +353,7 @@ public class CallJavaBridge : MonoBehaviour {
 		myURL.Send();
 	
 		float myWaitTime = 0;
-		while ( (!myURL.isDone && myWaitTime < 5 ) || ( myURL.state != HTTP.Request.RequestState.Finished && myWaitTime > 2 && !myURL.isDone && myWaitTime < 5) ) {
+		while ( (!myURL.isDone && myWaitTime < 5 ) || ( myURL.state != HTTP.RequestState.Done && myWaitTime > 2 && !myURL.isDone && myWaitTime < 5) ) {
 			yield return new WaitForEndOfFrame();
 			myWaitTime += Time.deltaTime;
 		}

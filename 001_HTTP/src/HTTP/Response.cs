@@ -1,0 +1,8 @@
+namespace HTTP
+{
+	public class Response
+	{
+		public string Text;
+		public byte[] Bytes;
+	}
+}
