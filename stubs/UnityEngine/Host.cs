@@ -55,7 +55,7 @@ namespace UnityEngine {
 		public static bool paced = true;
 		public static List<Drawn> drawn = new List<Drawn>();
 		public static List<string> opened = new List<string>();
-		public static bool quitRequested;
+		public static int quitRequests;
 
 		/// <summary>Empties the scene, kept objects included, and sets time, input, records, screen and platform back.</summary>
 		public static void Reset() {
@@ -68,7 +68,8 @@ namespace UnityEngine {
 			touching.Clear();
 			drawn.Clear();
 			opened.Clear();
-			quitRequested = false;
+			quitRequests = 0;
+			frameTime = 1 / 60f;
 			frameCount = 0;
 			Time.time = fixedTime = levelLoadTime = 0;
 			Time.timeScale = 1;
@@ -80,6 +81,7 @@ namespace UnityEngine {
 			GUI.matrix = Matrix4x4.identity;
 			Screen.SetResolution(960, 540, true);
 			Screen.dpi = 160;
+			Screen.sleepTimeout = -2;
 			Screen.orientation = ScreenOrientation.LandscapeLeft;
 			Application.platform = RuntimePlatform.WindowsEditor;
 		}
@@ -324,10 +326,10 @@ namespace UnityEngine {
 		}
 
 		/// <summary>Records a drawn texture or button; a button is true when this frame's click, not yet taken, lies in it.</summary>
-		internal static bool Draw(Texture texture, string label, Rect r) {
+		internal static bool Draw(Texture texture, string label, Rect r, bool button) {
 			Vector3 a = GUI.matrix.MultiplyPoint(new Vector3(r.x, r.y)), b = GUI.matrix.MultiplyPoint(new Vector3(r.x + r.width, r.y + r.height));
 			drawn.Add(new Drawn { texture = texture, label = label, alpha = GUI.color.a, rect = new Rect(Math.Min(a.x, b.x), Math.Min(a.y, b.y), Math.Abs(b.x - a.x), Math.Abs(b.y - a.y)) });
-			if (click == null || clickUsed || !r.Contains(GUI.matrix.InversePoint(click.Value))) return false;
+			if (!button || click == null || clickUsed || !r.Contains(GUI.matrix.InversePoint(click.Value))) return false;
 			return clickUsed = true;
 		}
 

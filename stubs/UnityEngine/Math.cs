@@ -150,6 +150,7 @@ namespace UnityEngine {
 		public const float Deg2Rad = (float)(Math.PI / 180);
 		public static float Sqrt(float f) { return (float)Math.Sqrt(f); }
 		public static float Pow(float f, float p) { return (float)Math.Pow(f, p); }
+		public static float Min(float a, float b) { return Math.Min(a, b); }
 		public static float Floor(float f) { return (float)Math.Floor(f); }
 		public static float Round(float f) { return (float)Math.Round(f); }
 		public static int RoundToInt(float f) { return (int)Math.Round(f); }

@@ -51,7 +51,7 @@ namespace UnityEngine {
 			Debug.Log("OpenURL " + url);
 		}
 		public static void Quit() {
-			Host.quitRequested = true;
+			Host.quitRequests++;
 			Debug.Log("Application.Quit requested");
 		}
 	}
@@ -104,10 +104,10 @@ namespace UnityEngine {
 		public static Color color = Color.white;
 		public static Matrix4x4 matrix = Matrix4x4.identity;
 		public static int depth { get { return Host.gui.guiDepth; } set { Host.gui.guiDepth = value; } }
-		public static void DrawTexture(Rect position, Texture image) { Host.Draw(image, null, position); }
-		public static void DrawTexture(Rect position, Texture image, ScaleMode scaleMode, bool alphaBlend) { Host.Draw(image, null, position); }
-		public static bool Button(Rect position, string text) { return Host.Draw(null, text, position); }
-		public static bool Button(Rect position, Texture image, GUIStyle style) { return Host.Draw(image, null, position); }
+		public static void DrawTexture(Rect position, Texture image) { Host.Draw(image, null, position, false); }
+		public static void DrawTexture(Rect position, Texture image, ScaleMode scaleMode, bool alphaBlend) { Host.Draw(image, null, position, false); }
+		public static bool Button(Rect position, string text) { return Host.Draw(null, text, position, true); }
+		public static bool Button(Rect position, Texture image, GUIStyle style) { return Host.Draw(image, null, position, true); }
 	}
 
 	public static class GUIUtility {
