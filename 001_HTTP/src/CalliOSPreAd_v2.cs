@@ -139,6 +139,9 @@ public class CalliOSPreAd_v2 : MonoBehaviour
 		{
 			requestedAdType = "p"; // fix width
 		}
+
+		GetAllParameters();
+		StartCoroutine(GetMyAppInfos());
 	}
 	
     void GetAllParameters()
@@ -351,6 +354,61 @@ public class CalliOSPreAd_v2 : MonoBehaviour
 	
 	void OnGUI() 
    	{
+		GUI.depth = 0;
+		if (preAdImage)
+		{
+			waitFrames++;
+		}
+		
+		// As in CallJavaBridge: the ad shows after more than 10 frames with a smooth delta under
+		// 0.1 s, and once shown it stays; until then the loader spins.
+		if (preAdImage && ((Time.smoothDeltaTime < 0.1f && waitFrames > 10) || preadAlreadyShown))
+		{
+			preadAlreadyShown = true;
+			savedTime = 0;
+			if (!StopShowingPread)
+			{
+				GUI.DrawTexture(new Rect(0, 0, Screen.width, Screen.height), preAdImage, ScaleMode.ScaleToFit, false);
+				
+				// In landscape the top half opens the advertiser page; in portrait the image rows
+				// above 415 (scaled) do. The rest continues to the level.
+				float topEnd = Screen.height / 2;
+				float bottomStart = Screen.height / 2;
+				if (Screen.width <= Screen.height)
+				{
+					myProportion = Mathf.Min((float)Screen.height / preAdImage.height, (float)Screen.width / preAdImage.width);
+					calculatePosition = Screen.height / 2 - (preAdImage.height / 2 * myProportion);
+					topEnd = calculatePosition + 415 * myProportion;
+					bottomStart = calculatePosition + 416 * myProportion;
+				}
+				
+				GUI.color = new Color(1, 1, 1, 0.0f);
+				if (GUI.Button(new Rect(0, 0, Screen.width, topEnd), "1 Button"))
+				{
+					StartCoroutine(getRedirect(myRedirectURL, myPictureName));
+				}
+				if (GUI.Button(new Rect(0, bottomStart, Screen.width, Screen.height), "2 Button"))
+				{
+					myloadLevel();
+				}
+			}
+		}
+		else
+		{
+			// The loader, at one fifth of the size that fits the screen, steps 30 degrees every
+			// 0.1 s of real time.
+			myProportion = Mathf.Min((float)Screen.height / loadingImage.height, (float)Screen.width / loadingImage.width);
+			if (savedTime < Time.realtimeSinceStartup)
+			{
+				rotAngle = (rotAngle + 30) % 360;
+				savedTime = Time.realtimeSinceStartup + 0.1f;
+			}
+			
+			Matrix4x4 matrixBackup = GUI.matrix;
+			GUIUtility.RotateAroundPivot(rotAngle, new Vector2(Screen.width / 2, Screen.height / 2));
+			GUI.DrawTexture(new Rect(Screen.width / 2f - loadingImage.width / 2f * myProportion / 5, Screen.height / 2f - loadingImage.height / 2f * myProportion / 5, loadingImage.width * myProportion / 5, loadingImage.height * myProportion / 5), loadingImage);
+			GUI.matrix = matrixBackup;
+		}
    	}
 	
 	IEnumerator getRedirect(string url, string query)
@@ -381,6 +439,7 @@ public class CalliOSPreAd_v2 : MonoBehaviour
 		else
 		{
 			string itunesURL = myURL.uri.ToString();
+			Application.OpenURL(itunesURL);
 
 			myloadLevel();	
 		}
