@@ -47,6 +47,11 @@ public class CalliOsPreAd : MonoBehaviour
 		form = new WWWForm ();
 	}
 	
+	void Start ()
+	{
+		GetAllParameters();
+	}
+	
     void GetAllParameters()
     {
         // Lowercases only and keeps other characters, unlike the _v2 script.
