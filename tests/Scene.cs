@@ -1,6 +1,7 @@
 using System;
 using System.Net;
 using System.Net.Http;
+using System.Runtime.InteropServices;
 using UnityEngine;
 using Xunit;
 
@@ -27,4 +28,40 @@ public static class Scene {
 	public static T Add<T>(string name) where T : Component {
 		return new GameObject(name).AddComponent<T>();
 	}
+
+	public static GlobalVariables Globals(string query = "") {
+		GlobalVariables globals = Add<GlobalVariables>("_KC Global Variable - do not destroy");
+		globals.global_app_name = "mygame";
+		globals.global_app_query = query;
+		return globals;
+	}
+
+	/// <summary>Runs frames until done holds, for at most five seconds of frames.</summary>
+	public static void Until(Func<bool> done) {
+		for (int i = 0; i < 300 && !done(); i++) Host.Frame();
+		Assert.True(done());
+	}
+
+	/// <summary>Runs with one host unreachable: its requests go to a closed port.</summary>
+	public static void Unreachable(string host, Action run) {
+		IWebProxy saved = HttpClient.DefaultProxy;
+		HttpClient.DefaultProxy = new Refusing { host = host, proxy = saved };
+		try {
+			run();
+		} finally {
+			HttpClient.DefaultProxy = saved;
+		}
+	}
+
+	class Refusing : IWebProxy {
+		public string host;
+		public IWebProxy proxy;
+		public ICredentials Credentials { get; set; }
+		public Uri GetProxy(Uri destination) { return destination.Host == host ? new Uri("http://127.0.0.1:9") : proxy.GetProxy(destination); }
+		public bool IsBypassed(Uri host) { return false; }
+	}
+
+	/// <summary>Sets a setting that native code reads (the runtime's own copy is not seen there).</summary>
+	[DllImport("libc")]
+	public static extern int setenv(string name, string value, int overwrite);
 }
