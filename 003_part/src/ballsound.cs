@@ -34,6 +34,7 @@ public class ballsound : MonoBehaviour{
 		
 		
 		if((!audio.isPlaying) && (play<=2)){
+			audio.Play();
 			play++;
 		}
 	}
