@@ -135,7 +135,7 @@ namespace UnityEngine {
 	/// <summary>Keeps the playing clip and its queue; every clip lasts one second.</summary>
 	public class Animation : Behaviour {
 		public WrapMode wrapMode;
-		internal string playing;
+		public string playing { get; private set; }
 		internal float playedFor;
 		List<string> queue = new List<string>();
 		public bool Play(string clip) {
