@@ -105,6 +105,12 @@ namespace UnityEngine {
 			if (orthographic) return new Ray(transform.position + r * new Vector3(sx, sy, 0), r * Vector3.forward);
 			return new Ray(transform.position, r * new Vector3(sx, sy, 1));
 		}
+		/// <summary>Where a world point shows, in GUI pixels (from the top left).</summary>
+		internal Vector2 GuiPoint(Vector3 world) {
+			Vector3 local = Quaternion.Inverse(transform.rotation) * (world - transform.position);
+			float depth = orthographic ? 1 : local.z;
+			return new Vector2((local.x / depth / (halfHeight * aspect) + 1) * Screen.width / 2, (1 - local.y / depth / halfHeight) * Screen.height / 2);
+		}
 		/// <summary>Left, right, bottom, top, near and far, each facing into the view.</summary>
 		internal Plane[] FrustumPlanes() {
 			Quaternion r = transform.rotation;

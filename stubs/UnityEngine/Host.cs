@@ -127,11 +127,14 @@ namespace UnityEngine {
 			for (int i = 0; i < count; i++) Frame();
 		}
 
-		/// <summary>What is on screen: the last frame's GUI drawing, then the shown GUI texts and textures.</summary>
+		/// <summary>What is on screen: the last frame's GUI drawing, the shown GUI texts and textures, then the objects in view.</summary>
 		public static IEnumerable<string> OnScreen() {
+			Camera view = Camera.main;
+			IEnumerable<Renderer> seen = view ? Active<Renderer>().Where(r => r.enabled && GeometryUtility.TestPlanesAABB(view.FrustumPlanes(), r.bounds)) : new Renderer[0];
 			return drawn.Select(d => d.ToString())
 				.Concat(Active<GUIText>().Where(t => t.enabled).Select(t => "text " + t.name + ": " + t.text))
-				.Concat(Active<GUITexture>().Where(t => t.enabled && t.texture).Select(t => "picture " + t.name + ": " + t.texture.name));
+				.Concat(Active<GUITexture>().Where(t => t.enabled && t.texture).Select(t => "picture " + t.name + ": " + t.texture.name))
+				.Concat(seen.Select(r => "object " + r.name + " at " + view.GuiPoint(r.transform.position).x.ToString("0") + "," + view.GuiPoint(r.transform.position).y.ToString("0")));
 		}
 
 		public static void Frame() {
