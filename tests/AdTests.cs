@@ -17,23 +17,13 @@ public class AdTests {
 		return globals;
 	}
 
-	/// <summary>The start level with the platform's pre-ad script, set up as the inspector would.</summary>
+	/// <summary>The start's level 0 with the platform's pre-ad, which setUp may change before Awake.</summary>
 	static T PreAd<T>(RuntimePlatform platform, Action<T> setUp) where T : MonoBehaviour {
-		T ad = null;
 		Scene.Start(level => {
-			if (level != 0) return;
-			GameObject globals = StartObjects();
-			ad = Scene.Add<T>("Pre Ad");
-			dynamic fields = ad;
-			fields.GlobalVariables = globals;
-			fields.loadingImage = new Texture2D(100, 100) { name = "loader" };
-			fields.myAppName = "My Game 2";
-			fields.nextLevel = 16;
-			if (ad is CallJavaBridge) fields.myBundleIdentifierAndroid = "com.example.mygame";
-			else fields.myBundleIdentifierIphone = "com.example.mygame";
-			if (setUp != null) setUp(ad);
+			Levels.Build(level);
+			if (level == 0 && setUp != null) setUp(GameObject.Find("Pre Ad").GetComponent<T>());
 		}, 0, platform, true);
-		return ad;
+		return GameObject.Find("Pre Ad").GetComponent<T>();
 	}
 
 	static CallJavaBridge AndroidAd(Action<CallJavaBridge> setUp = null) { return PreAd(RuntimePlatform.Android, setUp); }
@@ -77,7 +67,7 @@ public class AdTests {
 			Scene.setenv("JAVABRIDGE_OWN_APPS", "", 1);
 			Scene.setenv("JAVABRIDGE_USER_PARAMS", "", 1);
 		}
-		Assert.Equal("own_apps=puzzle,racer&app_ver=com.example.mygame&app_name=mygamemygame&user_id=u123456789&lang=de&r_adtype=l", Globals().global_app_query);
+		Assert.Equal("own_apps=puzzle,racer&app_ver=com.example.tapgroups&app_name=tapgroupstapgroups&user_id=u123456789&lang=de&r_adtype=l", Globals().global_app_query);
 	}
 
 	[Fact]
@@ -90,7 +80,7 @@ public class AdTests {
 
 	[Fact]
 	public void AndroidAdErrorLoadsTheLevel() {
-		Scene.Unreachable("mygame.android.miviren.org", () => {
+		Scene.Unreachable("tapgroups.android.miviren.org", () => {
 			AndroidAd(ad => ad.useOptimizer = false);
 			Scene.Until(() => Application.loadedLevel == 16);
 		});
@@ -124,10 +114,10 @@ public class AdTests {
 	public void IosPreAdTopTapOpensTheStoreLinkThenLoadsTheLevel() {
 		IosAd();
 		Scene.Until(() => AdShown(480));
-		Assert.Equal("app_name=mygame&app_ver=com.example.mygame&r_adtype=l", Globals().global_app_query);
+		Assert.Equal("app_name=tapgroups&app_ver=com.example.tapgroups&r_adtype=l", Globals().global_app_query);
 		Host.Click(480, 100);
 		Scene.Until(() => Application.loadedLevel == 16);
-		Assert.Equal(new[] { "http://itunes.apple.com/app/com.example.mygame" }, Host.opened);
+		Assert.Equal(new[] { "http://itunes.apple.com/app/com.example.tapgroups" }, Host.opened);
 	}
 
 	[Fact]
@@ -181,37 +171,30 @@ public class AdTests {
 		Assert.NotEqual(CalliOsPreAd.GetUniqueIdentifier(), CalliOsPreAd.GetUniqueIdentifier());
 	}
 
-	static appSpot PromoIcon(string name, bool premium = false, float reload = 300) {
-		appSpot icon = null;
+	/// <summary>The start's menu with the promo icon and the global object its query comes from.</summary>
+	static appSpot PromoIcon(RuntimePlatform platform, bool premium = false) {
 		Scene.Start(level => {
-			Scene.Globals("app_ver=com.example.mygame&app_name=mygame").premiumApp = premium;
-			icon = Scene.Add<appSpot>(name);
-			icon.loadImage = icon.backgroundTexture = new Texture2D(64, 64);
-			icon.RightBottom = true;
-			icon.iconSize = 20;
-			icon.marginOverall = 2;
-			icon.marginRight = 3;
-			icon.marginBottom = 4;
-			icon.waitTimeNextReload = reload;
-		}, 16, RuntimePlatform.Android, true);
-		return icon;
+			Scene.Globals("app_ver=com.example.tapgroups&app_name=tapgroups").premiumApp = premium;
+			Levels.Build(level);
+		}, 16, platform, true);
+		return Object.FindSceneObjectsOfType(typeof(appSpot)).Cast<appSpot>().Single();
 	}
 
 	static Drawn? Icon() { return Host.drawn.Where(d => d.texture && d.texture.width == 128).Select(d => (Drawn?)d).FirstOrDefault(); }
 
 	[Fact]
 	public void PromoIconSitsAtItsAnchorAndATapOpensTheStoreLink() {
-		PromoIcon("AppSpot Android");
+		PromoIcon(RuntimePlatform.Android);
 		Scene.Until(() => Icon() != null);
-		Assert.Equal("855,430 84x84", Icon().Value.rect.ToString());
+		Assert.Equal("867,447 84x84", Icon().Value.rect.ToString());
 		Host.Click(900, 480);
 		Scene.Until(() => Host.opened.Count > 0);
-		Assert.Equal("market://details?id=com.example.mygame", Host.opened.Single());
+		Assert.Equal("market://details?id=com.example.tapgroups", Host.opened.Single());
 	}
 
 	[Fact]
 	public void PromoIconReloadsAfterItsWaitTime() {
-		PromoIcon("AppSpot Android", false, 0.3f);
+		PromoIcon(RuntimePlatform.Android).waitTimeNextReload = 0.3f;
 		Scene.Until(() => Icon() != null);
 		Texture first = Icon().Value.texture;
 		Scene.Until(() => Icon() != null && Icon().Value.texture != first);
@@ -219,28 +202,21 @@ public class AdTests {
 
 	[Fact]
 	public void PromoIconIsHiddenWhenPremiumAndIosObjectsStayInactive() {
-		PromoIcon("AppSpot Android", true);
+		PromoIcon(RuntimePlatform.Android, true);
 		Host.Frames(30);
 		Assert.Null(Icon());
-		PromoIcon("AppSpot IOS Free");
+		PromoIcon(RuntimePlatform.IPhonePlayer);
 		Host.Frames(30);
 		Assert.Null(Icon());
 	}
 
-	static quitMenu QuitMenu(Action<quitMenu> setUp = null) {
-		quitMenu menu = null;
+	/// <summary>The start's menu, with the quit menu; setUp adds to it.</summary>
+	static void QuitMenu(Action setUp = null) {
 		Scene.Start(level => {
 			if (level != 16) return;
-			Scene.Add<Camera>("Main Camera").tag = "MainCamera";
-			menu = Scene.Add<quitMenu>("Quit Menu");
-			menu.imageBackground = new Texture2D(256, 128) { name = "quit panel" };
-			menu.imageBackgroundResume = new Texture2D(256, 128) { name = "resume panel" };
-			menu.Middle = true;
-			menu.imageSizeLandscape = 1;
-			menu.rayban = true;
-			if (setUp != null) setUp(menu);
+			Levels.Build(level);
+			if (setUp != null) setUp();
 		}, 16);
-		return menu;
 	}
 
 	static bool Panel(string name) { return Host.drawn.Any(d => d.texture && d.texture.name == name); }
@@ -286,7 +262,7 @@ public class AdTests {
 
 	[Fact]
 	public void OpenSocialMenuBlocksTheQuitAndResumePanels() {
-		QuitMenu(menu => Scene.Add<socialNetworks>("Social Networks Menu").socialActive = true);
+		QuitMenu(() => Scene.Add<socialNetworks>("Social Networks Menu").socialActive = true);
 		Host.Key(KeyCode.Escape);
 		Host.Pause(true);
 		Host.Frame();

@@ -5,52 +5,30 @@ using Xunit;
 using Object = UnityEngine.Object;
 
 public class GameTests {
-	/// <summary>The objects of a play level: camera with tap scoring, container, killer trigger, clock, texts and end buttons.</summary>
+	/// <summary>The objects of the start's play level, found by name before winLost hides the end buttons.</summary>
 	class Play {
-		public clickdetecting clicks;
-		public GameObject container, restart, menu, next;
-		public killer killer;
-		public winLost clock;
-		public GUIText score, lives;
-		public GUITexture winPicture, endPicture;
-	}
-
-	static GameObject Prefab(string name, params Type[] components) {
-		GameObject prefab = new GameObject(name);
-		foreach (Type t in components) prefab.AddComponent(t);
-		return Host.Prefab(prefab);
+		public clickdetecting clicks = GameObject.Find("Main Camera").GetComponent<clickdetecting>();
+		public GameObject container = GameObject.Find("Container"), restart = GameObject.Find("Restart"), menu = GameObject.Find("Back To Menu"), next = GameObject.Find("Next Level");
+		public killer killer = GameObject.Find("Killer").GetComponent<killer>();
+		public winLost clock = GameObject.Find("Clock").GetComponent<winLost>();
+		public GUIText score = GameObject.Find("Score").guiText, lives = GameObject.Find("Lives").guiText;
+		public GUITexture winPicture = GameObject.Find("Win Picture").guiTexture, endPicture = GameObject.Find("End Picture").guiTexture;
 	}
 
 	static GameObject Camera() {
 		GameObject camera = new GameObject("Main Camera") { tag = "MainCamera" };
 		camera.AddComponent<Camera>().orthographic = true;
 		camera.transform.position = new Vector3(0, 0, -10);
-		camera.AddComponent<AudioSource>();
 		return camera;
 	}
 
-	/// <summary>A creature prefab as the game has them: its tag is its colour; its chack waits disabled.</summary>
-	static GameObject Creature(string colour) {
-		GameObject creature = new GameObject("Squirrel" + colour) { tag = colour };
-		creature.transform.localScale = new Vector3(0.4f, 0.4f, 0.4f);
-		creature.AddComponent<BoxCollider>();
-		creature.AddComponent<Rigidbody>().isKinematic = true;
-		creature.AddComponent<Renderer>();
-		chack check = creature.AddComponent<chack>();
-		check.enabled = false;
-		check.yFixValue = 0;
-		check.particle = Prefab("Tap Particles", typeof(ParticleAnimator));
-		new GameObject("squirrel_tail_Rig").AddComponent<Animation>().transform.parent = creature.transform;
-		GameObject wrong = new GameObject("Wrong touch");
-		wrong.AddComponent<ParticleSystem>();
-		wrong.transform.parent = creature.transform;
-		wrong.SetActive(false);
-		return Host.Prefab(creature);
-	}
+	static GameObject Creature(string colour) { return Levels.Creature(colour).gameObject; }
 
-	static GameObject Place(GameObject prefab, float x, float y) {
+	/// <summary>Places a creature in the container; it stays where it is put (kinematic) unless told to fall.</summary>
+	static GameObject Place(GameObject prefab, float x, float y, bool falls = false) {
 		GameObject placed = (GameObject)Object.Instantiate(prefab, new Vector3(x, y, 0), Quaternion.identity);
 		placed.transform.parent = GameObject.Find("Container").transform;
+		placed.rigidbody.isKinematic = !falls;
 		return placed;
 	}
 
@@ -61,52 +39,15 @@ public class GameTests {
 
 	static string[] Creatures() { return GameObject.Find("Container").transform.Cast<Transform>().Select(t => t.name).ToArray(); }
 
-	static Play PlayLevel(int level, Action<Play> setUp = null) {
-		Play p = new Play();
+	/// <summary>The start's play level with its spawner off, so that only the creatures a test places are there.</summary>
+	static Play PlayLevel(int level, Action setUp = null) {
 		Scene.Start(index => {
+			Levels.Build(index);
 			if (index != level) return;
-			p.clicks = Camera().AddComponent<clickdetecting>();
-			p.clicks.scoreText = p.score = Scene.Add<GUIText>("Score");
-			p.clicks.scoreParticle = p.clicks.scoreParticleX = Prefab("Score Effect", typeof(Renderer));
-			p.container = new GameObject("Container");
-			p.container.AddComponent<instantiate>().enabled = false;
-			p.lives = Scene.Add<GUIText>("Lives");
-			p.restart = new GameObject("Restart");
-			p.menu = new GameObject("Menu");
-			p.next = new GameObject("Next");
-			p.winPicture = Scene.Add<GUITexture>("Win Picture");
-			p.endPicture = Scene.Add<GUITexture>("End Picture");
-			p.winPicture.enabled = p.endPicture.enabled = false;
-			GameObject fade = Prefab("Fade", typeof(Renderer));
-			Texture lost = new Texture2D(8, 8) { name = "lost" };
-			p.clock = Scene.Add<winLost>("Clock");
-			p.clock.gameObject.AddComponent<GUIText>();
-			p.clock.gameObject.AddComponent<AudioSource>();
-			p.clock.scores = p.score;
-			p.clock.winText = p.winPicture;
-			p.clock.winText2 = p.endPicture;
-			p.clock.container = p.container;
-			p.clock.particleTap = Prefab("Tap", typeof(ParticleAnimator));
-			p.clock.particleFade = fade;
-			p.clock.nextlevel = p.next;
-			p.clock.restart = p.restart;
-			p.clock.backtomenu = p.menu;
-			p.clock.LostPicture = lost;
-			p.killer = Scene.Add<killer>("Killer");
-			p.killer.gameObject.AddComponent<BoxCollider>().isTrigger = true;
-			p.killer.gameObject.AddComponent<AudioSource>();
-			p.killer.transform.position = new Vector3(0, -4.5f, 0);
-			p.killer.transform.localScale = new Vector3(20, 1, 1);
-			p.killer.livesObject = p.lives.gameObject;
-			p.killer.time = p.clock.guiText;
-			p.killer.container = p.container;
-			p.killer.winText2 = p.endPicture;
-			p.killer.restart = p.restart;
-			p.killer.backtomenu = p.menu;
-			p.killer.particleFade = fade;
-			p.killer.LostPicture = lost;
-			if (setUp != null) setUp(p);
+			GameObject.Find("Container").GetComponent<instantiate>().enabled = false;
+			if (setUp != null) setUp();
 		}, level);
+		Play p = new Play();
 		Host.Frame();
 		return p;
 	}
@@ -195,9 +136,9 @@ public class GameTests {
 	public void CreaturesReachingTheBottomCostLivesAndTheLastEndsTheGameOnce() {
 		Play p = PlayLevel(1);
 		GameObject red = Creature("Red");
-		GameObject idle = Place(red, 3, 0);
+		GameObject idle = Place(red, 0, 0);
 		p.killer.dieSound = new AudioClip { name = "die" };
-		foreach (float height in new[] { -3, -1, 1, 1.1f }) Place(red, height, height).rigidbody.isKinematic = false;
+		foreach (float height in new[] { -3, -1, 1, 1.1f }) Place(red, height < 0 ? -3 : 3, height, true);
 		Scene.Until(() => p.lives.text == "2");
 		Scene.Until(() => !p.clicks.enabled);
 		Assert.False(p.clock.enabled || p.container.GetComponent<instantiate>().enabled);
@@ -211,7 +152,7 @@ public class GameTests {
 	[Fact]
 	public void ClockAtZeroWithEnoughScoreWinsAndSavesProgressOnlyUpward() {
 		foreach (int saved in new[] { 0, 5 }) {
-			Play p = PlayLevel(2, q => { q.clock.testApp = true; PlayerPrefs.SetInt("killredlevel", saved); });
+			Play p = PlayLevel(2, () => { GameObject.Find("Clock").GetComponent<winLost>().testApp = true; PlayerPrefs.SetInt("killredlevel", saved); });
 			GameObject creature = Place(Creature("Red"), 0, 0);
 			p.score.text = "20/2500";
 			Host.frameTime = 0.5f;
@@ -227,7 +168,7 @@ public class GameTests {
 
 	[Fact]
 	public void ClockAtZeroWithoutEnoughScoreLoses() {
-		Play p = PlayLevel(2, q => q.clock.testApp = true);
+		Play p = PlayLevel(2, () => GameObject.Find("Clock").GetComponent<winLost>().testApp = true);
 		GameObject creature = Place(Creature("Red"), 0, 0);
 		p.score.text = "5/2500";
 		Host.frameTime = 0.5f;
@@ -269,30 +210,16 @@ public class GameTests {
 
 	[Fact]
 	public void LevelSelectUnlocksSavedLevelsAndIgnoresClicksOnLockedOnes() {
-		Texture locked = new Texture2D(8, 8) { name = "lock" };
-		Renderer[] cubes = null;
 		Scene.Start(level => {
-			if (level != 16) return;
 			PlayerPrefs.SetInt("killredlevel", 2);
-			Camera();
-			cubes = Enumerable.Range(1, 15).Select(i => {
-				Renderer cube = Scene.Add<Renderer>(i.ToString());
-				cube.material.mainTexture = locked;
-				cube.transform.position = new Vector3(i - 8, 0, 0);
-				cube.gameObject.AddComponent<BoxCollider>();
-				cube.gameObject.AddComponent<chooseLevel>().@lock = locked;
-				return cube;
-			}).ToArray();
-			scenes select = Scene.Add<scenes>("Level Select");
-			select.cube = cubes.Select(c => c.transform).ToArray();
-			select.textures = Enumerable.Range(1, 15).Select(i => new Texture2D(8, 8) { name = "level " + i }).ToArray();
+			Levels.Build(level);
 		}, 16);
 		Host.Frame();
-		Assert.Equal(new[] { "level 1", "level 2", "level 3", "lock" }, cubes.Take(4).Select(c => c.material.mainTexture.name));
-		Tap(4 - 8, 0);
+		Assert.Equal(new[] { "level 1", "level 2", "level 3", "lock" }, new[] { "1", "2", "3", "4" }.Select(name => GameObject.Find(name).renderer.material.mainTexture.name));
+		Host.Click(642, 108);
 		Host.Frames(3);
 		Assert.Equal(16, Application.loadedLevel);
-		Tap(3 - 8, 0);
+		Host.Click(480, 108);
 		Host.Frames(3);
 		Assert.Equal(3, Application.loadedLevel);
 	}
