@@ -18,11 +18,15 @@ public static class Scene {
 		PlayerPrefs.DeleteAll();
 		Application.platform = platform;
 		Host.paced = adServer;
-		if (adServer && adServerPort == 0) {
-			adServerPort = new AdServer().Start(0);
-			HttpClient.DefaultProxy = new WebProxy("http://127.0.0.1:" + adServerPort);
-		}
+		if (adServer) StartAdServer();
 		Host.Load(Levels, build, level);
+	}
+
+	/// <summary>Starts the ad server stand-in once, on a free port, and points the proxy setting at it.</summary>
+	public static void StartAdServer() {
+		if (adServerPort != 0) return;
+		adServerPort = new AdServer().Start(0);
+		HttpClient.DefaultProxy = new WebProxy("http://127.0.0.1:" + adServerPort);
 	}
 
 	public static T Add<T>(string name) where T : Component {

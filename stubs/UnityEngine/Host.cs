@@ -57,7 +57,7 @@ namespace UnityEngine {
 		public static List<string> opened = new List<string>();
 		public static int quitRequests;
 
-		/// <summary>Empties the scene, kept objects included, and sets time, input, records, screen and platform back.</summary>
+		/// <summary>Empties the scene, kept objects included, and sets time and its pacing, input, records, screen and platform back.</summary>
 		public static void Reset() {
 			foreach (GameObject g in scene) g.destroyed = true;
 			scene.Clear();
@@ -70,6 +70,7 @@ namespace UnityEngine {
 			opened.Clear();
 			quitRequests = 0;
 			frameTime = 1 / 60f;
+			paced = true;
 			frameCount = 0;
 			Time.time = fixedTime = levelLoadTime = 0;
 			Time.timeScale = 1;
