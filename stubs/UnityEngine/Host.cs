@@ -54,12 +54,14 @@ namespace UnityEngine {
 		public static float frameTime = 1 / 60f;
 		public static bool paced = true;
 		public static List<Drawn> drawn = new List<Drawn>();
+		/// <summary>The URLs Application.OpenURL was given.</summary>
 		public static List<string> opened = new List<string>();
+		/// <summary>How often Application.Quit was called; the host ends its loop at the first.</summary>
 		public static int quitRequests;
 
 		/// <summary>Empties the scene, kept objects included, and sets time and its pacing, input, records, screen and platform back.</summary>
 		public static void Reset() {
-			foreach (GameObject g in scene) g.destroyed = true;
+			foreach (GameObject g in scene) g.isDestroyed = true;
 			scene.Clear();
 			destroyQueue.Clear();
 			loads.Clear();
@@ -82,7 +84,7 @@ namespace UnityEngine {
 			GUI.matrix = Matrix4x4.identity;
 			Screen.SetResolution(960, 540, true);
 			Screen.dpi = 160;
-			Screen.sleepTimeout = -2;
+			Screen.sleepTimeout = -2; // the system setting
 			Screen.orientation = ScreenOrientation.LandscapeLeft;
 			Application.platform = RuntimePlatform.WindowsEditor;
 		}
@@ -202,15 +204,15 @@ namespace UnityEngine {
 			Component c = o as Component;
 			if (g != null) {
 				foreach (Transform t in g.transform.Tree().ToArray()) {
-					t.gameObject.destroyed = true;
-					foreach (Component part in t.gameObject.components) part.destroyed = true;
+					t.gameObject.isDestroyed = true;
+					foreach (Component part in t.gameObject.components) part.isDestroyed = true;
 					scene.Remove(t.gameObject);
 				}
 				if (g.transform.parent != null) g.transform.parent.children.Remove(g.transform);
 			} else if (c != null) {
-				c.destroyed = true;
+				c.isDestroyed = true;
 				c.gameObject.components.Remove(c);
-			} else o.destroyed = true;
+			} else o.isDestroyed = true;
 		}
 
 		/// <summary>Gives null fields that Unity would serialize the values its inspector gives them.</summary>

@@ -7,15 +7,15 @@ using System.Linq;
 namespace UnityEngine {
 	public class Object {
 		string objectName = string.Empty;
-		internal bool destroyed;
+		internal bool isDestroyed;
 
 		public string name {
 			get { Component c = this as Component; return c != null ? c.gameObject.name : objectName; }
 			set { Component c = this as Component; if (c != null) c.gameObject.name = value; else objectName = value; }
 		}
 
-		/// <summary>A destroyed object counts as null, as in Unity.</summary>
-		public static implicit operator bool(Object o) { return !ReferenceEquals(o, null) && !o.destroyed; }
+		/// <summary>A isDestroyed object counts as null, as in Unity.</summary>
+		public static implicit operator bool(Object o) { return !ReferenceEquals(o, null) && !o.isDestroyed; }
 		public static bool operator ==(Object a, Object b) { return ReferenceEquals(a, b) || (!a && !b); }
 		public static bool operator !=(Object a, Object b) { return !(a == b); }
 		public override bool Equals(object o) { return o is Object && this == (Object)o; }
