@@ -137,7 +137,7 @@ namespace UnityEngine {
 			return drawn.Select(d => d.ToString())
 				.Concat(Active<GUIText>().Where(t => t.enabled).Select(t => "text " + t.name + ": " + t.text))
 				.Concat(Active<GUITexture>().Where(t => t.enabled && t.texture).Select(t => "picture " + t.name + ": " + t.texture.name))
-				.Concat(seen.Select(r => "object " + r.name + " at " + view.GuiPoint(r.transform.position).x.ToString("0") + "," + view.GuiPoint(r.transform.position).y.ToString("0")));
+				.Concat(seen.Select(r => new { r.name, at = view.GuiPoint(r.transform.position) }).Select(r => "object " + r.name + " at " + r.at.x.ToString("0") + "," + r.at.y.ToString("0")));
 		}
 
 		public static void Frame() {
@@ -361,8 +361,8 @@ namespace UnityEngine {
 					if ((all[i].isTrigger || all[j].isTrigger) && (all[i].attachedRigidbody || all[j].attachedRigidbody) && Overlap(all[i], all[j])) now.Add(Tuple.Create(all[i], all[j]));
 			foreach (Tuple<Collider, Collider> pair in now.Where(p => !touching.Contains(p) && !touching.Contains(Tuple.Create(p.Item2, p.Item1)))) {
 				string message = pair.Item1.isTrigger || pair.Item2.isTrigger ? "OnTriggerEnter" : "OnCollisionEnter";
-				foreach (MonoBehaviour mb in pair.Item1.gameObject.components.OfType<MonoBehaviour>().ToArray()) Send(mb, message, pair.Item2);
-				foreach (MonoBehaviour mb in pair.Item2.gameObject.components.OfType<MonoBehaviour>().ToArray()) Send(mb, message, pair.Item1);
+				pair.Item1.gameObject.SendMessage(message, pair.Item2);
+				pair.Item2.gameObject.SendMessage(message, pair.Item1);
 			}
 			touching = now;
 		}

@@ -80,8 +80,8 @@ namespace UnityEngine {
 			active = value;
 			if (value) Host.Awake(transform.Tree().SelectMany(t => t.gameObject.components));
 		}
-		public void SendMessage(string methodName) {
-			foreach (MonoBehaviour mb in components.OfType<MonoBehaviour>().ToArray()) Host.Send(mb, methodName, null);
+		public void SendMessage(string methodName, object value = null) {
+			foreach (MonoBehaviour mb in components.OfType<MonoBehaviour>().ToArray()) Host.Send(mb, methodName, value);
 		}
 		public static GameObject Find(string name) {
 			return Host.Live().FirstOrDefault(g => g.name == name && g.activeInHierarchy);

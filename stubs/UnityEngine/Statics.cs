@@ -126,8 +126,7 @@ namespace UnityEngine {
 				float near = 0, far = maxDistance;
 				bool miss = false;
 				for (int i = 0; i < 3 && !miss; i++) {
-					float o = i == 0 ? ray.origin.x : i == 1 ? ray.origin.y : ray.origin.z, d = i == 0 ? ray.direction.x : i == 1 ? ray.direction.y : ray.direction.z;
-					float lo = i == 0 ? b.min.x : i == 1 ? b.min.y : b.min.z, hi = i == 0 ? b.max.x : i == 1 ? b.max.y : b.max.z;
+					float o = ray.origin[i], d = ray.direction[i], lo = b.min[i], hi = b.max[i];
 					if (Math.Abs(d) < 1e-9) { miss = o < lo || o > hi; continue; }
 					float t1 = (lo - o) / d, t2 = (hi - o) / d;
 					near = Math.Max(near, Math.Min(t1, t2));
