@@ -14,7 +14,7 @@ public static class Levels {
 
 	static Texture2D Blank(string name, int width = 64, int height = 64) { return new Texture2D(width, height) { name = name }; }
 
-	static T Add<T>(string name) where T : Component { return new GameObject(name).AddComponent<T>(); }
+	public static T Add<T>(string name) where T : Component { return new GameObject(name).AddComponent<T>(); }
 
 	static GameObject Prefab(string name, params System.Type[] components) {
 		GameObject prefab = new GameObject(name);
@@ -22,7 +22,7 @@ public static class Levels {
 		return Host.Prefab(prefab);
 	}
 
-	static Camera MainCamera() {
+	public static Camera MainCamera() {
 		Camera view = Add<Camera>("Main Camera");
 		view.tag = "MainCamera";
 		view.orthographic = true;
@@ -31,13 +31,18 @@ public static class Levels {
 		return view;
 	}
 
-	/// <summary>The start level: global settings prefab, optimizer, spinner, the platform's pre-ad and the banner.</summary>
-	static void StartLevel() {
-		GameObject globals = Prefab("GlobalVariables", typeof(GlobalVariables));
+	/// <summary>The start level's shared objects: the global settings prefab (returned), the optimizer and the spinner.</summary>
+	public static GameObject StartObjects() {
 		Add<OptimizeScreen>("Optimize Screen Resolution");
 		loadingActivityIndicator spinner = Add<loadingActivityIndicator>("Loading Indicator");
 		spinner.loadImage = Blank("spinner");
 		spinner.backgroundTexture = Blank("spinner background");
+		return Prefab("GlobalVariables", typeof(GlobalVariables));
+	}
+
+	/// <summary>The start level: its shared objects, the platform's pre-ad and the banner.</summary>
+	static void StartLevel() {
+		GameObject globals = StartObjects();
 		dynamic ad = Application.platform == RuntimePlatform.IPhonePlayer ? (Component)Add<CalliOSPreAd_v2>("Pre Ad") : Add<CallJavaBridge>("Pre Ad");
 		ad.GlobalVariables = globals;
 		ad.loadingImage = Blank("loader", 128, 128);

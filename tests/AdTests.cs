@@ -7,16 +7,6 @@ using Object = UnityEngine.Object;
 public class AdTests {
 	const string Global = "_KC Global Variable - do not destroy";
 
-	/// <summary>The start level's shared objects: the GlobalVariables prefab, the optimizer and the spinner.</summary>
-	static GameObject StartObjects() {
-		GameObject globals = Host.Prefab(new GameObject("GlobalVariables"));
-		globals.AddComponent<GlobalVariables>();
-		Scene.Add<OptimizeScreen>("Optimize Screen Resolution");
-		loadingActivityIndicator spinner = Scene.Add<loadingActivityIndicator>("Loading Indicator");
-		spinner.loadImage = spinner.backgroundTexture = new Texture2D(64, 64);
-		return globals;
-	}
-
 	/// <summary>The start's level 0 with the platform's pre-ad, which setUp may change before Awake.</summary>
 	static T PreAd<T>(RuntimePlatform platform, Action<T> setUp) where T : MonoBehaviour {
 		Scene.Start(level => {
@@ -163,9 +153,9 @@ public class AdTests {
 	[Fact]
 	public void OlderPreAdSetsUpItsParametersOnlyOnIphoneAndEditors() {
 		CalliOsPreAd ad = null;
-		Scene.Start(level => ad = Scene.Add<CalliOsPreAd>("Pre Ad"), 1, RuntimePlatform.Android);
+		Scene.Start(level => ad = Levels.Add<CalliOsPreAd>("Pre Ad"), 1, RuntimePlatform.Android);
 		Assert.False(ad.enabled);
-		Scene.Start(level => { ad = Scene.Add<CalliOsPreAd>("Pre Ad"); ad.myAppName = "My Game"; }, 1, RuntimePlatform.IPhonePlayer);
+		Scene.Start(level => { ad = Levels.Add<CalliOsPreAd>("Pre Ad"); ad.myAppName = "My Game"; }, 1, RuntimePlatform.IPhonePlayer);
 		Host.Frame();
 		Assert.Equal("my game", ad.myAppName);
 		Assert.NotEqual(CalliOsPreAd.GetUniqueIdentifier(), CalliOsPreAd.GetUniqueIdentifier());
@@ -262,7 +252,7 @@ public class AdTests {
 
 	[Fact]
 	public void OpenSocialMenuBlocksTheQuitAndResumePanels() {
-		QuitMenu(() => Scene.Add<socialNetworks>("Social Networks Menu").socialActive = true);
+		QuitMenu(() => Levels.Add<socialNetworks>("Social Networks Menu").socialActive = true);
 		Host.Key(KeyCode.Escape);
 		Host.Pause(true);
 		Host.Frame();
@@ -278,7 +268,7 @@ public class AdTests {
 			globals.global_app_build_id = buildId;
 			globals.premiumApp = premium;
 			Object.DontDestroyOnLoad(globals);
-			banner = Scene.Add<QualatraAdMobAndroidAdapter>("Banner");
+			banner = Levels.Add<QualatraAdMobAndroidAdapter>("Banner");
 			banner.adMobPublisherId = "pub-main";
 			banner.adMobPublisherIdAmazon = "pub-amazon";
 			banner.adMobPublisherIdSamsung = "pub-samsung";
@@ -332,7 +322,7 @@ public class AdTests {
 		loadingActivityIndicator spinner = null;
 		Scene.Start(level => {
 			if (level != 0) return;
-			StartObjects();
+			Levels.StartObjects();
 			spinner = GameObject.Find("Loading Indicator").GetComponent<loadingActivityIndicator>();
 		}, 0);
 		Host.Frame();
@@ -358,8 +348,8 @@ public class AdTests {
 		Scene.Start(level => {
 			if (level == 0) {
 				Object.DontDestroyOnLoad(Scene.Globals());
-				Scene.Add<OptimizeScreen>("Optimize Screen Resolution");
-			} else Scene.Add<StartOptimization>("Start Optimization");
+				Levels.Add<OptimizeScreen>("Optimize Screen Resolution");
+			} else Levels.Add<StartOptimization>("Start Optimization");
 		}, 0);
 		OptimizeScreen optimizer = GameObject.Find("Optimize Screen Resolution").GetComponent<OptimizeScreen>();
 		optimizer.LoadLevel(1);
@@ -379,7 +369,7 @@ public class AdTests {
 	public void SocialButtonSitsAtItsAnchorOpensThePageAndIsHiddenWhenPremium() {
 		Action<bool> start = premium => Scene.Start(level => {
 			Scene.Globals().premiumApp = premium;
-			facebookLink link = Scene.Add<facebookLink>("Facebook");
+			facebookLink link = Levels.Add<facebookLink>("Facebook");
 			link.facebookIcon = new Texture2D(64, 64);
 			link.iconSize = 20;
 			link.LeftTop = true;

@@ -15,13 +15,6 @@ public class GameTests {
 		public GUITexture winPicture = GameObject.Find("Win Picture").guiTexture, endPicture = GameObject.Find("End Picture").guiTexture;
 	}
 
-	static GameObject Camera() {
-		GameObject camera = new GameObject("Main Camera") { tag = "MainCamera" };
-		camera.AddComponent<Camera>().orthographic = true;
-		camera.transform.position = new Vector3(0, 0, -10);
-		return camera;
-	}
-
 	static GameObject Creature(string colour) { return Levels.Creature(colour).gameObject; }
 
 	/// <summary>Places a creature in the container; it stays where it is put (kinematic) unless told to fall.</summary>
@@ -120,7 +113,7 @@ public class GameTests {
 	public void ContainerSpawnsCreaturesAtTheLevelRateAcrossTheScreen() {
 		foreach (int level in new[] { 1, 15 }) {
 			Scene.Start(index => {
-				instantiate spawner = Scene.Add<instantiate>("Container");
+				instantiate spawner = Levels.Add<instantiate>("Container");
 				spawner.ballsArray = new[] { Creature("Red").transform, Creature("Blue").transform };
 				spawner.transform.position = new Vector3(0, 6, 0);
 			}, level);
@@ -185,19 +178,19 @@ public class GameTests {
 	public void LevelLabelFontBandAndTextColour() {
 		GUIText label = null, band = null, coloured = null;
 		Scene.Start(level => {
-			label = Scene.Add<GUIText>("Level");
+			label = Levels.Add<GUIText>("Level");
 			label.gameObject.AddComponent<levelChange>().guiTextArray = Enumerable.Range(1, 15).Select(i => {
-				GUIText text = Scene.Add<GUIText>("Label " + i);
+				GUIText text = Levels.Add<GUIText>("Label " + i);
 				text.text = "Level " + i;
 				return text;
 			}).ToArray();
-			band = Scene.Add<GUIText>("Band");
+			band = Levels.Add<GUIText>("Band");
 			gui fonts = band.gameObject.AddComponent<gui>();
 			fonts.SmallFont = new Font { name = "small" };
 			fonts.MediumFont = new Font { name = "medium" };
 			fonts.LargeFont = new Font { name = "large" };
 			fonts.fontColor = Color.red;
-			coloured = Scene.Add<GUIText>("Coloured");
+			coloured = Levels.Add<GUIText>("Coloured");
 			coloured.gameObject.AddComponent<guitextcolor>().color = Color.blue;
 		}, 12);
 		Host.Frame();
@@ -238,15 +231,15 @@ public class GameTests {
 	}
 
 	static void Collider<T>() where T : Component {
-		Camera();
-		Scene.Add<BoxCollider>("Button").gameObject.AddComponent<T>();
+		Levels.MainCamera();
+		Levels.Add<BoxCollider>("Button").gameObject.AddComponent<T>();
 	}
 
 	[Fact]
 	public void NavigationButtonsLoadTheirLevels() {
-		Assert.Equal(new[] { 5, 5 }, LoadsAfterClick(() => Scene.Add<restart>("Restart").guiSkin = new GUISkin(), 400, 420));
-		Assert.Equal(new[] { 5, 6 }, LoadsAfterClick(() => Scene.Add<nextlevel>("Next").guiSkin = new GUISkin(), 400, 420));
-		Assert.Equal(new[] { 5, 16 }, LoadsAfterClick(() => Scene.Add<backtomenu>("Back").guiSkin = new GUISkin(), 200, 70));
+		Assert.Equal(new[] { 5, 5 }, LoadsAfterClick(() => Levels.Add<restart>("Restart").guiSkin = new GUISkin(), 400, 420));
+		Assert.Equal(new[] { 5, 6 }, LoadsAfterClick(() => Levels.Add<nextlevel>("Next").guiSkin = new GUISkin(), 400, 420));
+		Assert.Equal(new[] { 5, 16 }, LoadsAfterClick(() => Levels.Add<backtomenu>("Back").guiSkin = new GUISkin(), 200, 70));
 		Assert.Equal(new[] { 5, 16 }, LoadsAfterClick(Collider<startbutton>, 480, 270));
 		Assert.Equal(new[] { 5, 16 }, LoadsAfterClick(Collider<IconBacktomenu>, 480, 270));
 	}
@@ -256,7 +249,7 @@ public class GameTests {
 		Renderer splash = null;
 		Scene.Start(level => {
 			if (level != 0) return;
-			splash = Scene.Add<Renderer>("Splash");
+			splash = Levels.Add<Renderer>("Splash");
 			splash.material.color = new Color(1, 1, 1, 0);
 			splash.gameObject.AddComponent<FadeOutAndLoad>();
 		}, 0);
@@ -303,8 +296,8 @@ public class GameTests {
 	public void CollisionPlaysTheSoundAtTheStepVolume() {
 		ballsound ball = null;
 		Scene.Start(level => {
-			Scene.Add<BoxCollider>("Floor").transform.position = new Vector3(0, -2, 0);
-			ball = Scene.Add<ballsound>("Ball");
+			Levels.Add<BoxCollider>("Floor").transform.position = new Vector3(0, -2, 0);
+			ball = Levels.Add<ballsound>("Ball");
 			ball.gameObject.AddComponent<BoxCollider>();
 			ball.gameObject.AddComponent<Rigidbody>();
 			ball.gameObject.AddComponent<AudioSource>();
@@ -319,8 +312,8 @@ public class GameTests {
 	public void MenuCreaturesPlayTheirSequenceAndStartItAgain() {
 		Animation mon = null;
 		Scene.Start(level => {
-			Scene.Add<animateObject>("Animals");
-			mon = Scene.Add<Animation>("mini-mon_1_animations");
+			Levels.Add<animateObject>("Animals");
+			mon = Levels.Add<Animation>("mini-mon_1_animations");
 			mon.transform.parent = GameObject.Find("Animals").transform;
 		}, 16);
 		System.Collections.Generic.List<string> clips = new System.Collections.Generic.List<string>();
@@ -337,10 +330,10 @@ public class GameTests {
 		Texture open = new Texture2D(8, 8), closed = new Texture2D(8, 8);
 		Renderer alien = null;
 		Scene.Start(level => {
-			moveFish eyes = Scene.Add<moveFish>("Aliens");
+			moveFish eyes = Levels.Add<moveFish>("Aliens");
 			eyes.openEyes = open;
 			eyes.closedEyes = closed;
-			alien = Scene.Add<Renderer>("Alien");
+			alien = Levels.Add<Renderer>("Alien");
 			alien.transform.parent = eyes.transform;
 		});
 		UnityEngine.Random.seed = 7;

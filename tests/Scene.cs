@@ -7,9 +7,8 @@ using Xunit;
 
 [assembly: CollectionBehavior(DisableTestParallelization = true)]
 
-/// <summary>Runs each test in a fresh engine stand-in with the game's build order.</summary>
+/// <summary>Runs each test in a fresh engine stand-in with the start's build order.</summary>
 public static class Scene {
-	public static readonly string[] Levels = { "PrePostAd", "1", "2", "3", "4", "5", "6", "7", "8", "9", "10", "11", "12", "13", "14", "15", "main" };
 	static int adServerPort;
 
 	/// <summary>Builds with build at every level load, starting at the given level; unpaced unless ads are fetched.</summary>
@@ -19,7 +18,7 @@ public static class Scene {
 		Application.platform = platform;
 		Host.paced = adServer;
 		if (adServer) StartAdServer();
-		Host.Load(Levels, build, level);
+		Host.Load(Levels.Order, build, level);
 	}
 
 	/// <summary>Starts the ad server stand-in once, on a free port, and points the proxy setting at it.</summary>
@@ -29,12 +28,8 @@ public static class Scene {
 		HttpClient.DefaultProxy = new WebProxy("http://127.0.0.1:" + adServerPort);
 	}
 
-	public static T Add<T>(string name) where T : Component {
-		return new GameObject(name).AddComponent<T>();
-	}
-
 	public static GlobalVariables Globals(string query = "") {
-		GlobalVariables globals = Add<GlobalVariables>("_KC Global Variable - do not destroy");
+		GlobalVariables globals = Levels.Add<GlobalVariables>("_KC Global Variable - do not destroy");
 		globals.global_app_name = "mygame";
 		globals.global_app_query = query;
 		return globals;

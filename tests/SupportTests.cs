@@ -29,21 +29,14 @@ public class SupportTests {
 		}
 	}
 
-	static Camera MainCamera(bool orthographic) {
-		GameObject camera = new GameObject("Main Camera") { tag = "MainCamera" };
-		camera.transform.position = new Vector3(0, 0, -10);
-		Camera view = camera.AddComponent<Camera>();
-		view.orthographic = orthographic;
-		return view;
-	}
-
 	[Fact]
 	public void CameraWidensOnLandscapeScreensNarrowerThanThreeToTwo() {
 		Camera view = null;
 		foreach (bool orthographic in new[] { true, false }) {
 			Scene.Start(level => {
 				Screen.SetResolution(1024, 768, true);
-				view = MainCamera(orthographic);
+				view = Levels.MainCamera();
+				view.orthographic = orthographic;
 				view.gameObject.AddComponent<ResizeCamera>();
 			});
 			Assert.Equal(orthographic ? 5.2f : 72f, orthographic ? view.orthographicSize : view.fieldOfView, 3);
@@ -53,7 +46,7 @@ public class SupportTests {
 	[Fact]
 	public void WallsStandOnTheLeftAndRightFrustumPlanes() {
 		Scene.Start(level => {
-			MainCamera(true).gameObject.AddComponent<frustum>();
+			Levels.MainCamera().gameObject.AddComponent<frustum>();
 			new GameObject("Left wall");
 			new GameObject("Right wall");
 		});
@@ -69,13 +62,13 @@ public class SupportTests {
 	public void MonsterAnimatesAndSoundsOnlyWhileInView() {
 		GameObject monster = null;
 		Scene.Start(level => {
-			MainCamera(true);
+			Levels.MainCamera();
 			monster = new GameObject("Monster");
 			monster.AddComponent<Renderer>();
 			monster.AddComponent<Animation>();
 			monster.AddComponent<AudioSource>();
 			monster.AddComponent<animObject>();
-			Scene.Add<Animation>("mini-moving-mon_2_animations").transform.parent = monster.transform;
+			Levels.Add<Animation>("mini-moving-mon_2_animations").transform.parent = monster.transform;
 		});
 		Host.Frame();
 		Assert.True(monster.animation.enabled && monster.audio.isPlaying && monster.audio.loop);
@@ -93,7 +86,7 @@ public class SupportTests {
 		AudioClip bang = new AudioClip { name = "bang" }, boom = new AudioClip { name = "boom" };
 		Scene.Start(level => {
 			root = new GameObject("Explosion");
-			explode fire = Scene.Add<explode>("Fire");
+			explode fire = Levels.Add<explode>("Fire");
 			fire.gameObject.AddComponent<Renderer>();
 			fire.gameObject.AddComponent<AudioSource>();
 			fire.explosionClip = bang;
@@ -113,8 +106,8 @@ public class SupportTests {
 	public void LightAlphaPulsesBetweenZeroAndItsDuration() {
 		Renderer glow = null;
 		Scene.Start(level => {
-			glow = Scene.Add<Renderer>("Glow");
-			glow.transform.parent = Scene.Add<pulsingLight>("Light").transform;
+			glow = Levels.Add<Renderer>("Glow");
+			glow.transform.parent = Levels.Add<pulsingLight>("Light").transform;
 		});
 		Host.frameTime = 0.5f;
 		Host.Frames(12);
