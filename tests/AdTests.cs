@@ -57,7 +57,7 @@ public class AdTests {
 			Scene.setenv("JAVABRIDGE_OWN_APPS", "", 1);
 			Scene.setenv("JAVABRIDGE_USER_PARAMS", "", 1);
 		}
-		Assert.Equal("own_apps=puzzle,racer&app_ver=com.example.tapgroups&app_name=tapgroupstapgroups&user_id=u123456789&lang=de&r_adtype=l", Globals().global_app_query);
+		Assert.Equal("own_apps=puzzle,racer&app_ver=com.example.tapgroups&app_name=tapgroups&user_id=u123456789&lang=de&r_adtype=l", Globals().global_app_query);
 	}
 
 	[Fact]

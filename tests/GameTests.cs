@@ -306,6 +306,11 @@ public class GameTests {
 		Scene.Until(() => ball.audio.isPlaying);
 		Assert.Equal("bump", ball.audio.played.Single().name);
 		Assert.Equal(0.7f, ball.audio.volume);
+		Scene.Until(() => !ball.audio.isPlaying);
+		ball.transform.position += new Vector3(0, 1, 0);
+		Scene.Until(() => ball.audio.isPlaying);
+		Assert.Equal(2, ball.audio.played.Count);
+		Assert.Equal(0.4f, ball.audio.volume);
 	}
 
 	[Fact]

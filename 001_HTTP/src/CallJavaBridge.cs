@@ -146,9 +146,7 @@ public class CallJavaBridge : MonoBehaviour {
  
 			IntPtr intPtr2 = getUserParams();
 			string userParams = Marshal.PtrToStringAnsi(intPtr2);
-			// The app name is prepended with "&", so myQuery ends "...&app_name=mygamemygame&..."
-			// and the appended params start with the name again.
-			userParams = myAppName + "&" + userParams;
+			userParams = "&" + userParams;
         
 			myQuery = "own_apps="+ownApps+"&app_ver="+myBundleIdentifierAndroid+"&app_name="+myAppName+userParams;
 		

@@ -125,13 +125,14 @@ namespace UnityEngine {
 		}
 	}
 
-	/// <summary>Records what it played; isPlaying holds from Play until Stop.</summary>
+	/// <summary>Records what it played; isPlaying holds from Play until Stop, or for one second of a clip that doesn't loop.</summary>
 	public class AudioSource : Behaviour {
 		public AudioClip clip;
 		public float volume = 1;
 		public bool loop, isPlaying;
+		internal float playedFor;
 		public List<AudioClip> played = new List<AudioClip>();
-		public void Play() { isPlaying = true; played.Add(clip); }
+		public void Play() { isPlaying = true; playedFor = 0; played.Add(clip); }
 		public void Stop() { isPlaying = false; }
 		public void PlayOneShot(AudioClip clip) { played.Add(clip); }
 		public void PlayOneShot(AudioClip clip, float volumeScale) { played.Add(clip); }

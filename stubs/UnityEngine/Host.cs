@@ -163,6 +163,7 @@ namespace UnityEngine {
 			SendAll("Update", null, true);
 			Resume(false);
 			foreach (Animation a in Active<Animation>().Where(a => a.enabled)) a.Advance(Time.deltaTime);
+			foreach (AudioSource s in Active<AudioSource>().Where(s => s.enabled && s.isPlaying && !s.loop)) s.isPlaying = (s.playedFor += Time.deltaTime) < 1;
 			drawn.Clear();
 			clickUsed = false;
 			foreach (MonoBehaviour mb in Scripts(true).OrderBy(mb => mb.guiDepth).ToArray()) {
