@@ -9,7 +9,7 @@ public static class Levels {
 	public static void Build(int level) {
 		if (level == 0) StartLevel();
 		else if (level == 16) Menu();
-		else PlayLevel();
+		else PlayLevel(level);
 	}
 
 	static Texture2D Blank(string name, int width = 64, int height = 64) { return new Texture2D(width, height) { name = name }; }
@@ -108,7 +108,7 @@ public static class Levels {
 	}
 
 	/// <summary>A play level: creatures drop from the container onto a floor; those that miss it fall into the killer.</summary>
-	static void PlayLevel() {
+	static void PlayLevel(int level) {
 		clickdetecting clicks = MainCamera().gameObject.AddComponent<clickdetecting>();
 		clicks.scoreText = Add<GUIText>("Score");
 		clicks.scoreParticle = clicks.scoreParticleX = Prefab("Score Effect", typeof(Renderer));
@@ -123,6 +123,7 @@ public static class Levels {
 		GameObject fade = Prefab("Fade", typeof(Renderer));
 		Texture lost = Blank("lost");
 		winLost clock = Add<winLost>("Clock");
+		clock.maxLevelScore = new[] { 1500, 2500, 2500, 5000, 3500, 5000, 4000, 4000, 4000, 4000, 6000, 5500, 6000, 7500, 20000 }[level - 1];
 		clock.gameObject.AddComponent<GUIText>();
 		clock.gameObject.AddComponent<AudioSource>();
 		clock.scores = clicks.scoreText;

@@ -161,11 +161,11 @@ public class GameTests {
 
 	[Fact]
 	public void ClockAtZeroWithoutEnoughScoreLoses() {
-		Play p = PlayLevel(2, () => GameObject.Find("Clock").GetComponent<winLost>().testApp = true);
+		Play p = PlayLevel(1);
 		GameObject creature = Place(Creature("Red"), 0, 0);
-		p.score.text = "5/2500";
+		p.score.text = "1490/1500";
 		Host.frameTime = 0.5f;
-		Host.Frames(20);
+		Host.Frames(200);
 		Assert.False(killer.enable || p.clicks.enabled || p.winPicture.enabled);
 		Assert.Equal("squirrel_tail_Rig@crazy hand gesture - loop", creature.transform.Find("squirrel_tail_Rig").animation.playing);
 		Host.Frames(6);
