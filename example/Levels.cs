@@ -117,7 +117,7 @@ public static class Levels {
 		container.AddComponent<instantiate>().ballsArray = new[] { "Black", "Blue", "Brown", "Red", "Yellow" }.Select(Creature).ToArray();
 		BoxCollider floor = Add<BoxCollider>("Floor");
 		floor.transform.position = new Vector3(0, -4, 0);
-		floor.transform.localScale = new Vector3(3, 0.4f, 1);
+		floor.transform.localScale = new Vector3(2.92f, 0.4f, 1);
 		GUIText lives = Add<GUIText>("Lives");
 		lives.text = "3";
 		GameObject fade = Prefab("Fade", typeof(Renderer));

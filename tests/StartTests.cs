@@ -20,5 +20,6 @@ public class StartTests {
 		Assert.Contains("Level 16 \"main\" loaded", log);
 		Assert.Contains("Level 1 \"1\" loaded", log);
 		Assert.Contains("text Score: 30/1500", log);
+		Assert.Contains("text Lives: 1", log);
 	}
 }
