@@ -79,8 +79,8 @@ public static class Levels {
 		icon.iconSize = 20;
 		icon.marginOverall = 2;
 		quitMenu quit = Add<quitMenu>("Quit Menu");
-		quit.imageBackground = Blank("quit panel", 256, 128);
-		quit.imageBackgroundResume = Blank("resume panel", 256, 128);
+		quit.imageBackground = Blank("quit panel", 512, 256);
+		quit.imageBackgroundResume = Blank("resume panel", 512, 256);
 		quit.Middle = true;
 		quit.imageSizeLandscape = quit.imageSizePortrait = 1;
 		quit.rayban = true;

@@ -220,7 +220,7 @@ public class AdTests {
 		Assert.Equal(0, Time.timeScale);
 		Transform backdrop = GameObject.Find("RayBan Object (Quit Menu)").transform;
 		Assert.True(Vector3.Dot(backdrop.rotation * Vector3.forward, Camera.main.transform.rotation * -Vector3.forward) > 0.99f);
-		Host.Click(300, 450);
+		Host.Click(330, 330);
 		Host.Frames(3);
 		Assert.Equal(0, Application.loadedLevel);
 		Assert.Equal(1, Time.timeScale);
@@ -231,7 +231,7 @@ public class AdTests {
 		QuitMenu();
 		Host.Key(KeyCode.Escape);
 		Host.Frame();
-		Host.Click(900, 450);
+		Host.Click(630, 330);
 		Host.Frames(2);
 		Assert.False(Panel("quit panel"));
 		Assert.Equal(1, Time.timeScale);
@@ -244,7 +244,7 @@ public class AdTests {
 		Host.Pause(true);
 		Host.Frame();
 		Assert.True(Panel("resume panel") && Time.timeScale == 0);
-		Host.Click(450, 400);
+		Host.Click(480, 300);
 		Host.Frames(2);
 		Assert.False(Panel("resume panel"));
 		Assert.Equal(1, Time.timeScale);
