@@ -95,7 +95,7 @@ public static class Levels {
 		creature.AddComponent<Renderer>();
 		creature.AddComponent<AudioSource>();
 		creature.AddComponent<zlock>();
-		creature.AddComponent<ballsound>();
+		creature.AddComponent<ballsound>().collisionSound = new AudioClip { name = "bump" };
 		chack check = creature.AddComponent<chack>();
 		check.enabled = false;
 		check.yFixValue = 0;
