@@ -8,7 +8,7 @@ public class StartTests {
 		Scene.StartAdServer();
 		TextWriter console = Console.Out;
 		StringWriter output = new StringWriter();
-		Console.SetIn(new StringReader("frames 60\nscreen\nclick 480 400\nclick 156 108\nframes 360\nclick 478 417\nframes 30\nscreen\n"));
+		Console.SetIn(new StringReader("frames 440\nscreen\nclick 480 400\nclick 156 108\nframes 360\nclick 478 417\nframes 30\nscreen\n"));
 		Console.SetOut(output);
 		try {
 			Program.Main(new[] { "android" });
