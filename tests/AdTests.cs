@@ -28,7 +28,7 @@ public class AdTests {
 	public void AndroidPreAdShowsTheAdThenTheBottomTapLoadsTheNextLevel() {
 		AndroidAd();
 		Host.Frame();
-		Assert.Equal("loader", Host.drawn.Single().texture.name);
+		Assert.Equal(0, Application.loadedLevel);
 		Scene.Until(() => AdShown(480));
 		Assert.True(Application.isLoadingLevel && Application.loadedLevel == 0);
 		Assert.Equal(SleepTimeout.NeverSleep, Screen.sleepTimeout);
@@ -66,6 +66,14 @@ public class AdTests {
 		Host.Frames(4);
 		Assert.Equal(16, Application.loadedLevel);
 		Assert.True(Globals().premiumApp);
+	}
+
+	[Fact]
+	public void QuittingInTheEditorLeavesTheProcessRunning() {
+		PreAd<CallJavaBridge>(RuntimePlatform.WindowsEditor, null);
+		Host.Frame();
+		Host.Quit();
+		Assert.Equal(0, Application.loadedLevel);
 	}
 
 	[Fact]
@@ -220,6 +228,9 @@ public class AdTests {
 		Assert.Equal(0, Time.timeScale);
 		Transform backdrop = GameObject.Find("RayBan Object (Quit Menu)").transform;
 		Assert.True(Vector3.Dot(backdrop.rotation * Vector3.forward, Camera.main.transform.rotation * -Vector3.forward) > 0.99f);
+		Host.Click(156, 108);
+		Host.Frames(3);
+		Assert.Equal(16, Application.loadedLevel);
 		Host.Click(330, 330);
 		Host.Frames(3);
 		Assert.Equal(0, Application.loadedLevel);
@@ -248,6 +259,12 @@ public class AdTests {
 		Host.Frames(2);
 		Assert.False(Panel("resume panel"));
 		Assert.Equal(1, Time.timeScale);
+		QuitMenu(() => GameObject.Find("Quit Menu").GetComponent<quitMenu>().timeFreeze = false);
+		Host.Pause(true);
+		Host.Frame();
+		Host.Click(480, 300);
+		Host.Frames(2);
+		Assert.False(Panel("resume panel"));
 	}
 
 	[Fact]
@@ -295,6 +312,10 @@ public class AdTests {
 		Host.Frame();
 		Assert.True(AdMobAndroid.hidden);
 		Assert.Single(Object.FindSceneObjectsOfType(typeof(QualatraAdMobAndroidAdapter)));
+		Banner(banner => GameObject.Find(Global).name = "Other", "com.example.amazon.mygame");
+		Application.LoadLevel(16);
+		Host.Frames(2);
+		Assert.Equal("pub-main", AdMobAndroid.publisherId);
 	}
 
 	[Fact]

@@ -416,7 +416,9 @@ public class CallJavaBridge : MonoBehaviour {
 	}
 	
 	void OnApplicationQuit() {
-		System.Diagnostics.Process.GetCurrentProcess().Kill();
+		// In the editors, leaving play mode must not end the editor itself.
+		if (Application.platform != RuntimePlatform.WindowsEditor && Application.platform != RuntimePlatform.OSXEditor)
+			System.Diagnostics.Process.GetCurrentProcess().Kill();
 	}
 	
 	void myloadLevel() {

@@ -63,11 +63,12 @@ void Awake(){
         }
         #region Exchange of ID for Amazon and Samsung
         // Store-specific ids replace the default when the build id contains "amazon" or "samsung".
-        // If both match, the Samsung id wins because it is checked last.
-        if(adMobPublisherIdAmazon != string.Empty && GameObject.Find("_KC Global Variable - do not destroy").GetComponent<GlobalVariables>().global_app_build_id.Contains("amazon")){
+        // If both match, the Samsung id wins because it is checked last. Without the global settings
+        // object the default id stays.
+        if(adMobPublisherIdAmazon != string.Empty && GameObject.Find("_KC Global Variable - do not destroy") && GameObject.Find("_KC Global Variable - do not destroy").GetComponent<GlobalVariables>().global_app_build_id.Contains("amazon")){
             adMobPublisherId = adMobPublisherIdAmazon;
         }
-        if(adMobPublisherIdSamsung != string.Empty && GameObject.Find("_KC Global Variable - do not destroy").GetComponent<GlobalVariables>().global_app_build_id.Contains("samsung")){
+        if(adMobPublisherIdSamsung != string.Empty && GameObject.Find("_KC Global Variable - do not destroy") && GameObject.Find("_KC Global Variable - do not destroy").GetComponent<GlobalVariables>().global_app_build_id.Contains("samsung")){
             adMobPublisherId = adMobPublisherIdSamsung;
         }
         #endregion

@@ -210,7 +210,7 @@ public class quitMenu : MonoBehaviour {
 			myContainer.AddComponent<BoxCollider>();
 	
 			myContainer.transform.position = m_Camera.transform.position;
-			myContainer.transform.position -= new Vector3(m_Camera.nearClipPlane + 5.000001f, m_Camera.nearClipPlane + 5.000001f, m_Camera.nearClipPlane + 5.000001f);
+			myContainer.transform.position += m_Camera.transform.rotation * Vector3.forward * (m_Camera.nearClipPlane + 5.000001f);
 		}
 	}
 	
@@ -311,7 +311,7 @@ public class quitMenu : MonoBehaviour {
 			GUI.color = new Color(1, 1, 1, 0.7f);
 
 			//if time freeze
-			if (Time.timeScale > 0)
+			if (Time.timeScale > 0 && setTimeFreeze)
 			{
 				savedTimeScale = Time.timeScale;
 				if (setTimeFreeze)
