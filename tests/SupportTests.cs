@@ -39,7 +39,7 @@ public class SupportTests {
 				view.orthographic = orthographic;
 				view.gameObject.AddComponent<ResizeCamera>();
 			});
-			Assert.Equal(orthographic ? 5.2f : 72f, orthographic ? view.orthographicSize : view.fieldOfView, 3);
+			Assert.Equal(orthographic ? 5.2f : 61.5f, orthographic ? view.orthographicSize : view.fieldOfView, 3);
 		}
 	}
 

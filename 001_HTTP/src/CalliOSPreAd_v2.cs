@@ -191,8 +191,8 @@ public class CalliOSPreAd_v2 : MonoBehaviour
         }
 		
         // A timeout, an exception, or a body that looks like an HTML or "Not Found" page counts as
-        // a failure, and the next level is loaded without an ad. Execution still falls through to
-        // the query building below.
+        // a failure: no ad is asked for, and CalliOSPreAd loads the next level once the query
+        // below is built.
         if( myAppListResult.exception != null || !myAppListResult.isDone || (myAppListResult.response.Text.Contains("html")) || (myAppListResult.response.Text.Contains("Not Found")))
         {
 			if (printDebug == true)
@@ -200,7 +200,7 @@ public class CalliOSPreAd_v2 : MonoBehaviour
 				Debug.Log("xxxxxxxxxxxxxx Connection Problem! Load Level");
 			}
 			
-			myloadLevel();
+			dontShowPrePostAd = true;
         }
 		else
 		{

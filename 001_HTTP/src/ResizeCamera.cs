@@ -24,7 +24,7 @@ public class ResizeCamera : MonoBehaviour {
 					}
 					else
 					{
-						Camera.mainCamera.fieldOfView += (7.5f * aspect) * formatLandscape;
+						Camera.mainCamera.fieldOfView += (7.5f * (1.5f - aspect)) * formatLandscape;
 					}
 				}
 			}

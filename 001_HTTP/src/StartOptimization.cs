@@ -1,17 +1,18 @@
 using UnityEngine;
  
 /// <summary>
-/// Both callbacks call the optimizer unconditionally; startOnAwake and startOnStart are not read
-/// here.
+/// Calls the optimizer in Awake when startOnAwake is set, and in Start when startOnStart is.
 /// </summary>
 public class StartOptimization : MonoBehaviour {
 	public bool startOnAwake = false;
 	public bool startOnStart = true;
 	
 	void Awake() {
-		GameObject.Find("Optimize Screen Resolution").GetComponent<OptimizeScreen>().optimizeScreenResolutionNow();
+		if (startOnAwake)
+			GameObject.Find("Optimize Screen Resolution").GetComponent<OptimizeScreen>().optimizeScreenResolutionNow();
 	}
 	void Start() {
-		GameObject.Find("Optimize Screen Resolution").GetComponent<OptimizeScreen>().optimizeScreenResolutionNow();
+		if (startOnStart)
+			GameObject.Find("Optimize Screen Resolution").GetComponent<OptimizeScreen>().optimizeScreenResolutionNow();
 	}
 }

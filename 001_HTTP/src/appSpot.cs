@@ -91,7 +91,8 @@ public class appSpot : MonoBehaviour {
 		string postQuery = GameObject.Find("_KC Global Variable - do not destroy").GetComponent<GlobalVariables>().global_app_query;
 		// global_app_query is read as "k=v&k=v" into POST fields. Pairs without '=' or with an
 		// empty key are skipped, and anything after a second '=' is dropped. For example,
-		// "a=1&b&=2" adds only a=1.
+		// "a=1&b&=2" adds only a=1. Each load starts a new form.
+		form = new WWWForm();
 		string[] postArray = postQuery.Split("&"[0]);
 		foreach (string parameter in postArray) {
 			string[] parameterSplit = parameter.Split("="[0]);
@@ -228,10 +229,12 @@ public class appSpot : MonoBehaviour {
 	
 	IEnumerator getRedirect(string url, string query) {
 		url = url + "?" + query;
-		// This shares the same WWWForm, so redirect_id is also added to the form used for later
-		// icon reloads.
-		formRedirect = form;
-		formRedirect.AddField("redirect_id", query);
+		// The redirect sends the icon's form with redirect_id, added once to each form createIcon
+		// makes.
+		if (formRedirect != form) {
+			formRedirect = form;
+			formRedirect.AddField("redirect_id", query);
+		}
 		HTTP.Request myURL = new HTTP.Request(url, formRedirect);
 		myURL.Send();
 		float myWaitTime = 0.0f;
