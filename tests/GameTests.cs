@@ -61,6 +61,26 @@ public class GameTests {
 		Assert.Equal(new[] { "SquirrelBlue(Clone)", "SquirrelRed(Clone)" }, Creatures());
 	}
 
+	[Fact]
+	public void SecondTapBeforeTheFirstIsScoredAddsToItsScore() {
+		Play p = PlayLevel(1);
+		GameObject red = Creature("Red"), blue = Creature("Blue");
+		for (int i = 0; i < 3; i++) Place(red, -4 + i * 0.5f, 4.5f);
+		// The blue group spreads over three frames: two of it before the red group is scored, four after.
+		foreach (int i in new[] { 2, 3, 4, 5, 1, 0 }) Place(blue, -4 + i * 0.5f, 2.5f);
+		Host.frameTime = 0.05f;
+		Tap(-4, 4.5f);
+		Host.Frames(3);
+		Tap(-4, 2.5f);
+		System.Collections.Generic.List<int> scores = new System.Collections.Generic.List<int> { 0 };
+		for (int i = 0; i < 20; i++) {
+			Host.Frame();
+			if (Score(p) != scores.Last()) scores.Add(Score(p));
+		}
+		Assert.Equal(3, scores.Count);
+		Assert.True(scores[2] > scores[1]);
+	}
+
 	static int[] TapRows(params int[] sizes) {
 		Play p = PlayLevel(1);
 		GameObject red = Creature("Red");
@@ -111,7 +131,7 @@ public class GameTests {
 
 	[Fact]
 	public void ContainerSpawnsCreaturesAtTheLevelRateAcrossTheScreen() {
-		foreach (int level in new[] { 1, 15 }) {
+		foreach (int level in new[] { 1, 15, 16 }) {
 			Scene.Start(index => {
 				instantiate spawner = Levels.Add<instantiate>("Container");
 				spawner.ballsArray = new[] { Creature("Red").transform, Creature("Blue").transform };
@@ -120,7 +140,7 @@ public class GameTests {
 			Host.frameTime = 0.1f;
 			Host.Frames(20);
 			Transform[] spawned = GameObject.Find("Container").transform.Cast<Transform>().ToArray();
-			Assert.Equal(level == 1 ? 3 : 6, spawned.Length);
+			Assert.Equal(level == 1 ? 3 : level == 15 ? 6 : 5, spawned.Length);
 			Assert.All(spawned, t => Assert.True(t.name.EndsWith("(Clone)") && Math.Abs(t.position.x) < 1.1f * 16 / 9 && Math.Abs(t.localScale.x - 0.72f) < 1e-4f));
 		}
 	}
@@ -254,9 +274,11 @@ public class GameTests {
 			splash.gameObject.AddComponent<FadeOutAndLoad>();
 		}, 0);
 		Host.frameTime = 0.1f;
-		float highest = 0;
+		float highest = 0, atLoad = -1;
 		while (splash) {
 			highest = Math.Max(highest, splash.material.color.a);
+			if (Application.isLoadingLevel && atLoad < 0) atLoad = splash.material.color.a;
+			if (atLoad >= 0) Assert.Equal(atLoad, splash.material.color.a);
 			Host.Frame();
 		}
 		Assert.True(highest > 0.9f && Time.time > 5);

@@ -31,7 +31,11 @@ public class FadeOutAndLoad : MonoBehaviour {
 			renderer.material.color = tempColor;		
 		}
 		
+		// The fade stops once the load has started, so it starts only once.
 		if((renderer.material.color.a <= 0.01f)   && disappear==false)
+		{
 			Application.LoadLevelAsync(1);
+			enabled = false;
+		}
 	}
 }

@@ -298,6 +298,9 @@ public class clickdetecting : MonoBehaviour
         // The wait leaves time for the other members of the group to add to destroyed before it is
         // read.
         yield return new WaitForSeconds(0.2f);
+        // The score is read again now, as a tap made meanwhile may have changed the label.
+        counterScore = int.Parse(scoreText.guiText.text.Substring(0,
+            scoreText.guiText.text.IndexOf("/")));
         if (destroyed == 3)
         {
             var score1 = (GameObject) Instantiate(

@@ -104,7 +104,7 @@ public class instantiate : MonoBehaviour
                     instantiate.transform.localScale.z * proportionScale /
                     objectProportion);
             // A negative reset adds to the next interval. For example, on level 1 it is 0.35 + 0.2
-            // = 0.55 s, and on levels 11-15 it is just instantiateSpeed.
+            // = 0.55 s, and on levels 11-15 and other scenes it is just instantiateSpeed.
             if (Application.loadedLevel == 1)
                 time = -0.2f;
             else if (Application.loadedLevel == 2)
@@ -134,6 +134,7 @@ public class instantiate : MonoBehaviour
             else if (Application.loadedLevel == 14)
                 time = 0;
             else if (Application.loadedLevel == 15) time = 0;
+            else time = 0;
         }
     }
 
