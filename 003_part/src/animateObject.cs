@@ -29,12 +29,14 @@ public class animateObject : MonoBehaviour
 		if (!pauseAnimation){
 			// Checks every child each frame; the object's own transform is included.
 			var Ts = this.GetComponentsInChildren(typeof(Transform));
+			// The flag as it stood when this frame began, so every monster starts in the same frame.
+			int resetAtFrameStart = resetAnimation;
 			foreach(Transform t in Ts) {
 				if(Application.loadedLevelName == "main"){	//only this action for the main menu screen (move or stop the animals)
 					if (t.name == "mini-mon_1_animations" || t.name == "mini-mon_2_animations" || t.name == "mini-mon_3_animations" || t.name == "mini-mon_4_animations" || t.name == "mini-mon_5_animations"){
 						// resetAnimation is one field shared by all five monsters, so any monster
 						// reaching the marker re-arms the others too.
-						if(((t.animation.IsPlaying("idle_01")) && resetAnimation==1)||resetAnimation==0){
+						if(((t.animation.IsPlaying("idle_01")) && resetAtFrameStart==1)||resetAtFrameStart==0){
 							resetAnimation=2;
 							t.animation.CrossFade("walk_01",0.2f);
 							// CompleteOthers waits until all earlier clips finish before this one
@@ -54,7 +56,7 @@ public class animateObject : MonoBehaviour
 				}else{
 					if (Application.loadedLevelName != "1"){	//all levels since 1-1, because starting position is different
 						if (t.name == "mini-mon_1_animations" || t.name == "mini-mon_2_animations" || t.name == "mini-mon_3_animations" || t.name == "mini-mon_4_animations" || t.name == "mini-mon_5_animations"){
-							if (((t.animation.IsPlaying("idle_01")) && resetAnimation==1)||resetAnimation==0){
+							if (((t.animation.IsPlaying("idle_01")) && resetAtFrameStart==1)||resetAtFrameStart==0){
 								resetAnimation=2;
 								if (Application.loadedLevel > 1){
 									t.animation.CrossFade("walk_01",0.2f);

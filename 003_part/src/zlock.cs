@@ -9,9 +9,10 @@ public virtual void  FixedUpdate (){
 		rigidbody.position = new Vector3(rigidbody.position.x, rigidbody.position.y,0);
 		float _rot = 0f;
 		Quaternion rigidRot = rigidbody.rotation;
-		// Only the quaternion's z component is zeroed, not normalised.
+		// The quaternion's z component is zeroed, then the rest is scaled back to unit length.
 		rigidRot.z = _rot;
-		rigidbody.rotation = rigidRot;
+		float length = Mathf.Sqrt(rigidRot.x * rigidRot.x + rigidRot.y * rigidRot.y + rigidRot.w * rigidRot.w);
+		rigidbody.rotation = new Quaternion(rigidRot.x / length, rigidRot.y / length, rigidRot.z, rigidRot.w / length);
 	}
 	
 }
