@@ -133,7 +133,6 @@ public class instantiate : MonoBehaviour
                 time = 0;
             else if (Application.loadedLevel == 14)
                 time = 0;
-            else if (Application.loadedLevel == 15) time = 0;
             else time = 0;
         }
     }
