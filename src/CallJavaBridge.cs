@@ -103,13 +103,13 @@ public class CallJavaBridge : MonoBehaviour {
         
 			// The global object survives level loads, so finding it means this is a later pass
 			// through the start scene; that pass shows the exit ad and quits afterwards.
-			GameObject zwe = GameObject.Find("_KC Global Variable - do not destroy");
+			GameObject foundObject = GameObject.Find("_KC Global Variable - do not destroy");
         
-			if (!zwe) {
-				zwe = (GameObject) Instantiate(GlobalVariables);
-				zwe.name = "_KC Global Variable - do not destroy";
+			if (!foundObject) {
+				foundObject = (GameObject) Instantiate(GlobalVariables);
+				foundObject.name = "_KC Global Variable - do not destroy";
             
-				DontDestroyOnLoad(zwe);
+				DontDestroyOnLoad(foundObject);
 				
 				prePostAd = "pread";
 				
@@ -141,11 +141,9 @@ public class CallJavaBridge : MonoBehaviour {
 			
 			GameObject.Find("_KC Global Variable - do not destroy").GetComponent<GlobalVariables>().global_app_name = myAppName;
 		
-			IntPtr intPtr = getOwnApps();
-			string ownApps = Marshal.PtrToStringAnsi(intPtr);
+			string ownApps = Marshal.PtrToStringAnsi(getOwnApps());
  
-			IntPtr intPtr2 = getUserParams();
-			string userParams = Marshal.PtrToStringAnsi(intPtr2);
+			string userParams = Marshal.PtrToStringAnsi(getUserParams());
 			userParams = "&" + userParams;
         
 			myQuery = "own_apps="+ownApps+"&app_ver="+myBundleIdentifierAndroid+"&app_name="+myAppName+userParams;

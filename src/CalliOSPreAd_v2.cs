@@ -227,17 +227,17 @@ public class CalliOSPreAd_v2 : MonoBehaviour
 		}
 		
 		//Calcutale the GET PARs
-		string ttt = string.Empty;
+		string queryParameters = string.Empty;
 		
 		if (printDebug == true)
 		{
-			Debug.Log("global_app_query ====" + ttt);
+			Debug.Log("global_app_query ====" + queryParameters);
 		}
 		
-		GameObject.Find("_KC Global Variable - do not destroy").GetComponent<GlobalVariables>().global_app_query = ttt;
+		GameObject.Find("_KC Global Variable - do not destroy").GetComponent<GlobalVariables>().global_app_query = queryParameters;
 		// The query is a string of &-separated key=value pairs, parsed back in CalliOSPreAd and in
 		// quitMenu. A value that holds '&' or '=' would split wrongly.
-		postQuery = ttt + "&app_ver=" + myBundleIdentifierIphone + "&r_adtype=" + requestedAdType;
+		postQuery = queryParameters + "&app_ver=" + myBundleIdentifierIphone + "&r_adtype=" + requestedAdType;
 		
 		if (printDebug == true)
 		{
@@ -248,7 +248,7 @@ public class CalliOSPreAd_v2 : MonoBehaviour
 			Debug.Log("**********************************************");
 		}
 		
-		// With empty ttt and myIconName, this gives "app_name=<name>&app_ver=<bundle
+		// With empty queryParameters and myIconName, this gives "app_name=<name>&app_ver=<bundle
 		// id>&r_adtype=<l|p>".
 		postQuery = "app_name=" + myAppName + myIconName + postQuery;
 		

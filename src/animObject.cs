@@ -37,8 +37,7 @@ public class animObject : MonoBehaviour
 		// seconds and stays there for about 0.1 s. For example, 100.0 to 100.99 gives 100 % 100 =
 		// 0. The restart also fires during the first 0.1 s after start.
 		Counter += 10.0f * Time.deltaTime;
-		int myInt = (int) (Counter);
-		int counterInt = myInt % 100;
+		int counterInt = (int) Counter % 100;
 		
 		if (counterInt == 0)
 		{
