@@ -14,9 +14,9 @@ public class FadeOutAndLoad : MonoBehaviour {
 	public void Update () {
 		if(disappear==true)
 		{
-			var color = renderer.material.color.a + 0.3f * Time.deltaTime;
+			var alpha = renderer.material.color.a + 0.3f * Time.deltaTime;
 			var tempColor= renderer.material.color;
-			tempColor.a = color;
+			tempColor.a = alpha;
 			renderer.material.color = tempColor;		
 		}
 		

@@ -46,25 +46,21 @@ public class GUITexturePlacingFire : MonoBehaviour {
 		
 		
 		
-		// Integer division: a 1280-wide screen gives 426.
-		int x = Screen.width / 3;
 		// pixelInset is a struct, so each edited copy must be written back.
 		Rect inset = guiTexture.pixelInset;
-		inset.x = x;
+		// Integer division: a 1280-wide screen gives 426.
+		inset.x = Screen.width / 3;
 		guiTexture.pixelInset = inset;
 		
-		x = Screen.height / 3;
 		inset = guiTexture.pixelInset;
-		inset.y = x;
+		inset.y = Screen.height / 3;
 		guiTexture.pixelInset = inset;
 		
-		x = 200;
 		inset = guiTexture.pixelInset;
-		inset.width = x;
+		inset.width = 200;
 		guiTexture.pixelInset = inset;
-		x = 50;
 		inset = guiTexture.pixelInset;
-		inset.height = x;
+		inset.height = 50;
 		guiTexture.pixelInset = inset;
 		
 		

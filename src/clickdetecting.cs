@@ -199,7 +199,7 @@ public class clickdetecting : MonoBehaviour
                             Quaternion.identity);
                         score.renderer.material = score10;
                         score.renderer.material.color = color;
-                        Transform name;
+                        Transform child;
                         var enumerator = UnityRuntimeServices
                             .GetEnumerator(hit.collider.gameObject.transform);
                         while (enumerator.MoveNext())
@@ -208,14 +208,14 @@ public class clickdetecting : MonoBehaviour
                             var coerced = value is Transform
                                 ? value
                                 : RuntimeServices.Coerce(value, typeof(Transform));
-                            name = (Transform) coerced;
-                            if (name.name == "Wrong touch")
+                            child = (Transform) coerced;
+                            if (child.name == "Wrong touch")
                             {
-                                name.gameObject.SetActive(true);
-                                UnityRuntimeServices.Update(enumerator, name);
-                                StartCoroutine(StopAnimation(name.gameObject,
-                                    name.gameObject.particleSystem.duration));
-                                UnityRuntimeServices.Update(enumerator, name);
+                                child.gameObject.SetActive(true);
+                                UnityRuntimeServices.Update(enumerator, child);
+                                StartCoroutine(StopAnimation(child.gameObject,
+                                    child.gameObject.particleSystem.duration));
+                                UnityRuntimeServices.Update(enumerator, child);
                             }
                         }
 

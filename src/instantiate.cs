@@ -82,11 +82,10 @@ public class instantiate : MonoBehaviour
         time += Time.deltaTime;
         if (time >= instantiateSpeed)
         {
-            // The int Range excludes its maximum, so the index is always valid; Round only changes
-            // the type to float.
-            var theBall = Mathf.Round(UnityEngine.Random.Range(0,
-                ballsArray.Length));
-            var instantiate = (Transform) Instantiate(ballsArray[(int) theBall],
+            // The int Range excludes its maximum, so the index is always valid.
+            var theBall = UnityEngine.Random.Range(0,
+                ballsArray.Length);
+            var instantiate = (Transform) Instantiate(ballsArray[theBall],
                 new Vector3(
                     UnityEngine.Random.Range(leftLimitObjects * proportion,
                         rightLimitObjects * proportion), transform.position.y,

@@ -28,10 +28,9 @@ public class levelChange : MonoBehaviour
         // Two-digit level numbers are shifted left by 22 pixels.
         if (Application.loadedLevel > 9)
         {
-            var posit = -22;
-            var name = guiText.pixelOffset;
-            name.x = posit;
-            guiText.pixelOffset = name;
+            var offset = guiText.pixelOffset;
+            offset.x = -22;
+            guiText.pixelOffset = offset;
         }
     }
 

@@ -17,8 +17,7 @@ public class scenes : MonoBehaviour
 			PlayerPrefs.SetInt("killredlevel",freeLevel);
 			Debug.Log("all levels set to free ***********************************************");
         }
-		// -1 is SleepTimeout.NeverSleep, so the screen stays on.
-		Screen.sleepTimeout = -1;
+		Screen.sleepTimeout = SleepTimeout.NeverSleep;
 		// The loop is inclusive: a saved value of n sets n+1 textures, so cube and textures need
 		// at least n+1 entries.
 		for (var i = 0; i<=PlayerPrefs.GetInt("killredlevel"); i++) 

@@ -214,7 +214,7 @@ public virtual IEnumerator Destroying()
 			modifiedColors[3] = Color.white;
 			modifiedColors[4] = Color.white;
 			particleTap.GetComponent<ParticleAnimator>().colorAnimation = modifiedColors;
-			GameObject tap = Instantiate(particleTap, child.transform.position, child.transform.rotation) as GameObject;
+			Instantiate(particleTap, child.transform.position, child.transform.rotation);
 
 		} 
 

@@ -7,10 +7,9 @@ public class zlock : MonoBehaviour
 {
 public virtual void  FixedUpdate (){
 		rigidbody.position = new Vector3(rigidbody.position.x, rigidbody.position.y,0);
-		float _rot = 0f;
 		Quaternion rigidRot = rigidbody.rotation;
 		// The quaternion's z component is zeroed, then the rest is scaled back to unit length.
-		rigidRot.z = _rot;
+		rigidRot.z = 0f;
 		float length = Mathf.Sqrt(rigidRot.x * rigidRot.x + rigidRot.y * rigidRot.y + rigidRot.w * rigidRot.w);
 		rigidbody.rotation = new Quaternion(rigidRot.x / length, rigidRot.y / length, rigidRot.z, rigidRot.w / length);
 	}
